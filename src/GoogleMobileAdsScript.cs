@@ -74,6 +74,7 @@ public class GoogleMobileAdsScript : MonoBehaviour
         {
             failedFunction();
         }
+        playCount++;
     }
     public void ShowRads()
     {
