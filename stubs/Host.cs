@@ -129,17 +129,9 @@ namespace UnityHost
 
         public static void Load(int index)
         {
-            foreach (GameObject o in objects.ToArray())
+            foreach (GameObject o in objects.Where(o => !Root(o).kept).ToArray())
             {
-                Transform root = o.transform;
-                while (root.parentT != null)
-                {
-                    root = root.parentT;
-                }
-                if (!root.gameObject.kept)
-                {
-                    Kill(o);
-                }
+                Kill(o);
             }
             building = true;
             scenes[index]();
@@ -381,6 +373,16 @@ namespace UnityHost
                 Exception inner = e is TargetInvocationException ? e.InnerException : e;
                 Print("exception: " + inner.GetType().Name + ": " + inner.Message);
             }
+        }
+
+        internal static GameObject Root(GameObject o)
+        {
+            Transform root = o.transform;
+            while (root.parentT != null)
+            {
+                root = root.parentT;
+            }
+            return root.gameObject;
         }
 
         internal static GameObject ObjectOf(UnityEngine.Object o)

@@ -47,12 +47,7 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target)
         {
-            Transform root = Host.ObjectOf(target).transform;
-            while (root.parentT != null)
-            {
-                root = root.parentT;
-            }
-            root.gameObject.kept = true;
+            Host.Root(Host.ObjectOf(target)).kept = true;
         }
 
         // 파괴된 오브젝트는 null과 같다
