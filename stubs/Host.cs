@@ -159,6 +159,12 @@ namespace UnityHost
         {
             fingerDown = true;
             Frames(frames);
+            Lift();
+        }
+
+        // 손을 떼는 프레임: touchCount 는 아직 1
+        private static void Lift()
+        {
             fingerDown = false;
             lifting = true;
             Frame();
@@ -186,8 +192,6 @@ namespace UnityHost
                 }
             };
             Frame();
-            fingerDown = false;
-            lifting = true;
             uiEvent = () =>
             {
                 foreach (Button button in target.GetComponents<Button>())
@@ -199,8 +203,7 @@ namespace UnityHost
                     toggle.isOn = !toggle.isOn;
                 }
             };
-            Frame();
-            lifting = false;
+            Lift();
             over = null;
             return true;
         }
