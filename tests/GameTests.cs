@@ -94,10 +94,7 @@ public class GameTests : Play
         OpenGame();
         stone = Stones[1];
         Player.position = new Vector3(stone.transform.position.x - 0.58f, -3, 0);
-        for (int i = 0; i < 60 && Player.position.y > -4.2f; i++)
-        {
-            Host.Frame();
-        }
+        FramesUntil(() => Player.position.y <= -4.2f, 60);
         Assert.Equal(-4.286251f, Player.position.y);
         Assert.Equal("0m", Text("Distance"));
         Assert.Equal(-4.3f, stone.transform.position.y);

@@ -61,7 +61,13 @@ public abstract class Play : IDisposable
         int frames = Enumerable.Range(0, 27).OrderBy(n => Math.Abs(Reach((200 + 8 * n) * 0.02f / mass) - gap)).First();
         string before = Text("Distance");
         Run("touch " + frames);
-        for (int i = 0; i < 90 && Text("Distance") == before; i++)
+        FramesUntil(() => Text("Distance") != before, 90);
+    }
+
+    // 조건이 설 때까지, 많아야 그만큼의 프레임을 돌린다
+    protected static void FramesUntil(Func<bool> done, int most)
+    {
+        for (int i = 0; i < most && !done(); i++)
         {
             Host.Frame();
         }
@@ -89,10 +95,7 @@ public abstract class Play : IDisposable
         while (!Get<PlayerController>("Player").gameOver)
         {
             Run("touch 1");
-            for (int i = 0; i < 90 && !Get<PlayerController>("Player").gameOver; i++)
-            {
-                Host.Frame();
-            }
+            FramesUntil(() => Get<PlayerController>("Player").gameOver, 90);
         }
     }
 
