@@ -333,12 +333,13 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     private void StoneResetPosition()
     {
-        // A destroyed stone ends the whole pass for this frame, leaving later entries unmoved
-        // until it is gone.
+        // A destroyed stone is dropped from the list and ends the pass for this frame; later
+        // entries move again from the next frame.
         for (byte i = 0; i < stonesPosition.Count; i++)
         {
             if(stonesPosition[i] == null)
             {
+                stonesPosition.RemoveAt(i);
                 return;
             }
             // Lerps toward -4.29 and drops the stone once above -4.3, so it stops a little short

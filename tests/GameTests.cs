@@ -90,6 +90,15 @@ public class GameTests : Play
         Assert.True(stone.transform.position.y > -4.3f);
         Assert.Equal(new[] { "isLand" }, Get<Animator>("LandEffect").triggers);
 
+        // 올라오는 중인 돌이 지워져도 그 뒤에 밟은 돌은 다시 올라온다
+        GameObject sunk = Stones[Stones.IndexOf(stone) + 1];
+        GameObject next = Stones[Stones.IndexOf(stone) + 2];
+        Hop();
+        Hop();
+        Object.Destroy(sunk);
+        Run("frames 300");
+        Assert.True(next.transform.position.y > -4.3f);
+
         // 발 앞에 땅이 없으면 착지 대신 떨어뜨린다
         OpenGame();
         stone = Stones[1];
