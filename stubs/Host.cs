@@ -142,6 +142,8 @@ namespace UnityHost
             {
                 Wake(o, false);
             }
+            // 유니티처럼 씬의 첫 프레임을 보이기 전에 Start 를 부른다
+            Begin(Active<MonoBehaviour>());
         }
 
         public static void Frames(int count)
@@ -235,14 +237,7 @@ namespace UnityHost
             Safe(ui);
 
             List<MonoBehaviour> behaviours = Active<MonoBehaviour>();
-            foreach (MonoBehaviour b in behaviours.Where(b => !b.started).ToArray())
-            {
-                if (Runs(b))
-                {
-                    b.started = true;
-                    Send(b, "Start", null);
-                }
-            }
+            Begin(behaviours);
             foreach (MonoBehaviour b in behaviours)
             {
                 if (Runs(b) && b.started)
@@ -289,6 +284,19 @@ namespace UnityHost
                 Load(index);
             }
             escape = false;
+        }
+
+        // 아직 Start 를 받지 않은 것에 Start
+        private static void Begin(List<MonoBehaviour> behaviours)
+        {
+            foreach (MonoBehaviour b in behaviours.Where(b => !b.started).ToArray())
+            {
+                if (Runs(b))
+                {
+                    b.started = true;
+                    Send(b, "Start", null);
+                }
+            }
         }
 
         private static bool Runs(MonoBehaviour b)
