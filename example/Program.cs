@@ -25,6 +25,8 @@ public static class Program
         {
             Run(line);
         }
+        // 유니티처럼 앱이 끝날 때(Quit, quit, 입력 끝) PlayerPrefs 를 쓴다
+        PlayerPrefs.Save();
     }
 
     public static void Run(string line)
