@@ -39,7 +39,9 @@ public static class Scenes
         title.skinWindowParent = Make("SkinWindowParent", title.window);
         OnClick(Make("Confirm", title.window, typeof(Button)), title.Confirm);
         title.window.SetActive(false);
+        // 캐릭터는 모두 꺼도 Confirm 이 Original 로 돌리지만, 맵은 SelectMap 에 하나가 있어야 한다
         title.charaGroup = Make<ToggleGroup>("CharaGroup", null);
+        title.charaGroup.allowSwitchOff = true;
         Make<Toggle>("Original", title.charaGroup.gameObject).group = title.charaGroup;
         title.mapGroup = Make<ToggleGroup>("MapGroup", null);
 

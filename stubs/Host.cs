@@ -174,12 +174,14 @@ namespace UnityHost
         }
 
         /// <summary>
-        /// Presses and lifts on the active UI object of that name; false when there is none.
+        /// Presses and lifts on the active UI object of that name (ROOT/NAME: the one under the root
+        /// object ROOT); false when there is none.
         /// </summary>
         public static bool Click(string name)
         {
-            GameObject target = objects.FirstOrDefault(o => (o.name == name || o.name == name + "(Clone)") && o.activeInHierarchy
-                && o.components.Any(c => c is Button || c is Toggle || c is IPointerDownHandler));
+            string[] path = name.Split('/', 2);
+            GameObject target = objects.FirstOrDefault(o => Named(o, path[path.Length - 1]) && (path.Length == 1 || Named(Root(o), path[0]))
+                && o.activeInHierarchy && o.components.Any(c => c is Button || c is Toggle || c is IPointerDownHandler));
             if (target == null)
             {
                 return false;
@@ -200,7 +202,8 @@ namespace UnityHost
                 {
                     button.onClick.Invoke();
                 }
-                foreach (Toggle toggle in target.GetComponents<Toggle>())
+                // 끌 수 없는 그룹에서 켜진 토글은 켜진 채로 둔다
+                foreach (Toggle toggle in target.GetComponents<Toggle>().Where(t => !t.isOn || t.group == null || t.group.allowSwitchOff))
                 {
                     toggle.isOn = !toggle.isOn;
                 }
@@ -208,6 +211,12 @@ namespace UnityHost
             Lift();
             over = null;
             return true;
+        }
+
+        // 클론은 "(Clone)" 없는 이름으로도 찾는다
+        private static bool Named(GameObject o, string name)
+        {
+            return o.name == name || o.name == name + "(Clone)";
         }
 
         public static void Back()

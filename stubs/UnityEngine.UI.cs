@@ -111,6 +111,8 @@ namespace UnityEngine.UI
     {
         [NonSerialized] internal readonly List<Toggle> toggles = new List<Toggle>();
 
+        public bool allowSwitchOff { get; set; }
+
         public IEnumerable<Toggle> ActiveToggles()
         {
             return toggles.Where(t => t != null && t.isOn && t.gameObject.activeInHierarchy).ToList();
