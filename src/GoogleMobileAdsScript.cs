@@ -181,6 +181,11 @@ public class GoogleMobileAdsScript : MonoBehaviour
         // GetLoadingWindow.
         loadingWindow = null;
         interstitial.Destroy();
+        // 닫은 전면 광고는 다시 쓸 수 없으므로 다음 ShowIS 를 위해 새로 만든다
+        RequestIS();
+        interstitial.OnAdOpening += OnOpened;
+        interstitial.OnAdClosed += OnClosed;
+        interstitial.OnAdFailedToLoad += OnFailed;
         closeFunction();        
     }
     private void OnFailed(object sender, System.EventArgs args)

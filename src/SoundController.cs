@@ -127,8 +127,8 @@ public class SoundController : MonoBehaviour
         AudioSource temp = null;
         if (this.bgmAudio != null)
         {
-            // Swaps current and previous, so calling Restore twice returns to the same track.
-            temp = previousBGM;
+            // Swaps current and previous, so a second Restore switches back to the replaced track.
+            temp = bgmAudio;
             this.bgmAudio.Stop();
         }
         bgmAudio = previousBGM;

@@ -96,8 +96,9 @@ public class TitleUIController : MonoBehaviour
     private void Awake()
     {
         // Time.time is seconds since the app started, so defaults are written only on the first
-        // load; returning to this scene later keeps the saved choices.
-        if (Time.time < 2f)
+        // load, and only while no map is saved yet (a missing key reads as ""); a restart or a
+        // later return to this scene keeps the saved choices.
+        if (Time.time < 2f && PlayerPrefs.GetString("selectedMap") == "")
         {
             MakePlayerPrefs();
         }
@@ -171,9 +172,9 @@ public class TitleUIController : MonoBehaviour
         versionText.text = Application.version;
         exit.SetActive(false);
 
-        // GameObject.Find returns null when the object is absent, and GetComponent on that throws
-        // before the null check is reached.
-        googleAds = GameObject.Find("DDO_GoogleAds").GetComponent<GoogleMobileAdsScript>();
+        // GameObject.Find returns null when the object is absent; googleAds then stays null.
+        GameObject ads = GameObject.Find("DDO_GoogleAds");
+        googleAds = ads != null ? ads.GetComponent<GoogleMobileAdsScript>() : null;
 
         if (googleAds != null)
         {
@@ -195,7 +196,10 @@ public class TitleUIController : MonoBehaviour
         {
             // Passes the dialog's new visibility before it is toggled, keeping the ad banner state
             // in step with the dialog.
-            googleAds.ActivePB(!exit.activeSelf);
+            if (googleAds != null)
+            {
+                googleAds.ActivePB(!exit.activeSelf);
+            }
             exit.SetActive(!exit.activeSelf);
 
             if (seSet)
@@ -394,7 +398,10 @@ public class TitleUIController : MonoBehaviour
 
     public void Pause_Continue()
     {
-        googleAds.ActivePB(false);
+        if (googleAds != null)
+        {
+            googleAds.ActivePB(false);
+        }
         exit.SetActive(false);
 
         if (seSet)

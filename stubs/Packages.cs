@@ -204,6 +204,7 @@ namespace GoogleMobileAds.Api
     public class InterstitialAd
     {
         private bool loaded;
+        private bool destroyed;
 
         public event EventHandler<EventArgs> OnAdOpening;
         public event EventHandler<EventArgs> OnAdClosed;
@@ -213,9 +214,10 @@ namespace GoogleMobileAds.Api
         {
         }
 
+        // 파괴된 광고는 더 불러오지 않는다
         public void LoadAd(AdRequest request)
         {
-            loaded = AdService.Load("interstitial", this, OnAdFailedToLoad);
+            loaded = !destroyed && AdService.Load("interstitial", this, OnAdFailedToLoad);
         }
 
         // 불러온 광고는 열리자마자 닫힌다
@@ -232,6 +234,7 @@ namespace GoogleMobileAds.Api
         public void Destroy()
         {
             loaded = false;
+            destroyed = true;
         }
     }
 

@@ -2,7 +2,6 @@
 using System.Linq;
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UnityHost;
 using Xunit;
@@ -12,7 +11,7 @@ public class TitleTests : Play
     [Fact]
     public void TitleOpensInEnglishWithDefaults()
     {
-        Open(prefs: () => PlayerPrefs.SetString("selectedChara", "Turtle"));
+        Open();
 
         Assert.Equal("Original", PlayerPrefs.GetString("selectedChara"));
         Assert.Equal("Race", PlayerPrefs.GetString("selectedMap"));
@@ -35,18 +34,18 @@ public class TitleTests : Play
     [Fact]
     public void TitleOpensInKoreanAndRestoresTheSavedChoice()
     {
-        Open("ko_KR.UTF-8");
+        // 저장된 선택과 소리 설정이 있으면 앱을 다시 시작해도 기본값으로 덮지 않는다
+        Open("ko_KR.UTF-8", () =>
+        {
+            PlayerPrefs.SetInt("c_Turtle", 1);
+            PlayerPrefs.SetString("selectedChara", "Turtle");
+            PlayerPrefs.SetString("selectedMap", "Race_sunset");
+            PlayerPrefs.SetInt("BGM", 0);
+        });
         Assert.True(Find("GameStart_ko(Clone)").activeInHierarchy);
         Assert.DoesNotContain(Host.Objects, o => o.name.EndsWith("_en(Clone)"));
 
-        // 시작 2초 뒤에 다시 열면 기본값을 쓰지 않는다
-        PlayerPrefs.SetInt("c_Turtle", 1);
-        PlayerPrefs.SetString("selectedChara", "Turtle");
-        PlayerPrefs.SetString("selectedMap", "Race_sunset");
-        Run("frames 120");
-        SceneManager.LoadScene(0);
-        Host.Frame();
-
+        Assert.False(Find("TitleUI").GetComponent<AudioSource>().isPlaying);
         Assert.True(Get<Toggle>("Turtle").isOn && Get<Toggle>("Race_sunset").isOn);
         Assert.False(Get<Toggle>("Original").isOn);
         Assert.Equal("Turtle", Get<SkeletonAnimation>("Character").skeleton.skin);
