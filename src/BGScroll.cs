@@ -32,7 +32,7 @@ public class BGScroll : MonoBehaviour
 
     private void SetObject()
     {
-        int ran = Random.Range(0, 2);
+        int ran = Random.Range(0, 3);
         SetObjectControl(ran > 1, ran);
     }
 
@@ -47,7 +47,7 @@ public class BGScroll : MonoBehaviour
             }
             if (count == 1)
             {
-                int ran = Random.Range(0, 1);
+                int ran = Random.Range(0, objects.Length);
                 objects[ran].SetActive(true);
             }
         }

@@ -55,7 +55,7 @@ public class BGScrollingController : MonoBehaviour
         {
             return;
         }
-        int ran = Random.Range(0, 2);
+        int ran = Random.Range(0, 3);
         SetObjectControl(target, ran > 1, ran);
     }
 
@@ -69,7 +69,7 @@ public class BGScrollingController : MonoBehaviour
         }
         if (count == 1)
         {
-            object_[Random.Range(0, 1)].SetActive(true);
+            object_[Random.Range(0, object_.Length)].SetActive(true);
         }
     }
 

@@ -316,8 +316,9 @@ public class GameController : MonoBehaviour
     {
         get
         {
-            // A null value falls back to defaultChara and the fallback is stored.
-            if (selectChara == null)
+            // A null or empty value (a missing key reads as "") falls back to defaultChara and the
+            // fallback is stored.
+            if (string.IsNullOrEmpty(selectChara))
             {
                 selectChara = defaultChara;
             }
@@ -332,7 +333,7 @@ public class GameController : MonoBehaviour
     {
         get
         {
-            if (selectMap == null)
+            if (string.IsNullOrEmpty(selectMap))
             {
                 selectMap = defaultMap;
             }

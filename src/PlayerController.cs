@@ -164,6 +164,8 @@ public class PlayerController : MonoBehaviour
         currentPosition = transform.position.x;
         ready = true;                                       // 캐릭터 준비 상황
         numberOfJumps = 2;                                  // 카운트 초기화
+        // Read before ResetValue hides the slider.
+        bool charging = slider.gameObject.activeSelf;
 
         ResetValue();
         score.ScoreUpdate();
@@ -171,7 +173,7 @@ public class PlayerController : MonoBehaviour
         
         // If the finger is still charging at touchdown, keep the charge animation rather than
         // standing.
-        if(!slider.gameObject.activeSelf)
+        if(!charging)
         {
             GetComponent<Spine.Unity.SkeletonAnimation>().AnimationState.SetAnimation(0, "stand", true);
         }
