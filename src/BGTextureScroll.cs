@@ -18,7 +18,7 @@ public class BGTextureScroll : MonoBehaviour
         {
             // Texture offset follows the player's x at 1/200 of its speed, so x = 50 gives 0.25.
             // Reading material gives this renderer its own material instance.
-            Vector2 offset = new Vector2(0 + player.transform.position.x / delay ,0);
+            Vector2 offset = new Vector2(player.transform.position.x / delay ,0);
             GetComponent<SpriteRenderer>().material.mainTextureOffset = offset;
         }
     }

@@ -177,7 +177,7 @@ public class GameController : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape))//뒤로가기를 하면 계임정지
         {
             Block();
-            googleAds.GetComponent<GoogleMobileAdsScript>().ActivePB(!exit.activeSelf);
+            googleAds.ActivePB(!exit.activeSelf);
             exit.SetActive(!exit.activeSelf);
             GetComponent<SoundController>().ButtonSoundPlay();
         }
@@ -206,7 +206,7 @@ public class GameController : MonoBehaviour
 
     private void tweenComplete()
     {
-        Tween alphaTween = rewardADForApp.GetComponent<Image>().DOFade(0, 1.5f).OnComplete(HiderewardFailedWindow).Play();
+        rewardADForApp.GetComponent<Image>().DOFade(0, 1.5f).OnComplete(HiderewardFailedWindow).Play();
     }
     private void HiderewardFailedWindow()
     {
@@ -261,7 +261,7 @@ public class GameController : MonoBehaviour
     {
         // Called while exit is still open, so activeSelf is true; this shows the main banner and
         // hides the pause banner.
-        googleAds.GetComponent<GoogleMobileAdsScript>().ActivePB(!exit.activeSelf);
+        googleAds.ActivePB(!exit.activeSelf);
         if (!mode)
         {
             MoveScene(mode);

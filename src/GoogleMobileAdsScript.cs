@@ -40,7 +40,7 @@ public class GoogleMobileAdsScript : MonoBehaviour
             interstitial.OnAdOpening += OnOpened;
             interstitial.OnAdClosed += OnClosed;
             interstitial.OnAdFailedToLoad += OnFailed;
-            rewardBasedVideo = GoogleMobileAds.Api.RewardBasedVideoAd.Instance;
+            rewardBasedVideo = RewardBasedVideoAd.Instance;
             rewardBasedVideo.OnAdOpening += OnROpened;
             rewardBasedVideo.OnAdClosed += OnRClosed;
             rewardBasedVideo.OnAdFailedToLoad += OnRFailed;

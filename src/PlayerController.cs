@@ -235,7 +235,7 @@ public class PlayerController : MonoBehaviour
         PointerEventData eventDataCurrentPosition = new PointerEventData(EventSystem.current);
         eventDataCurrentPosition.position = touchPos;
         List<RaycastResult> results = new List<RaycastResult>();
-        UnityEngine.EventSystems.EventSystem.current.RaycastAll(eventDataCurrentPosition, results);
+        EventSystem.current.RaycastAll(eventDataCurrentPosition, results);
 
         // Any hit at all, including non-interactive UI graphics, counts as over UI.
         return results.Count > 0;

@@ -48,7 +48,7 @@ public class SoundController : MonoBehaviour
         {
             this.bgmAudio.Stop();
         }
-        GetComponent<SoundController>().ButtonSoundPlay();
+        ButtonSoundPlay();
         PlayerPrefs.SetInt("BGM", this.bgmOn == true ? 1 : 0);
     }
 
@@ -73,7 +73,7 @@ public class SoundController : MonoBehaviour
             source.mute = !this.seOn;
         }
         PlayerPrefs.SetInt("SE", this.seOn == true ? 1 : 0);
-        GetComponent<SoundController>().ButtonSoundPlay();
+        ButtonSoundPlay();
     }
 
     private void IsSE(bool init)
