@@ -354,7 +354,7 @@ public class GameController : MonoBehaviour
         {
             // true takes effect at once; false is applied two seconds later through Invoke by
             // method name, so renaming SetStoryMode silently breaks it.
-            if (value == true)
+            if (value)
             {
                 storyMode = value;
             }

@@ -261,7 +261,7 @@ public class PlayerController : MonoBehaviour
                 }
 
                 // ready gates the one-time slider placement and show for each charge.
-                if (ready == true)
+                if (ready)
                 {
                     if(transform.position.x <= playerCenterPosition)
                     {

@@ -22,8 +22,8 @@ public class SoundController : MonoBehaviour
     private void Awake()
     {
         // Missing keys read as 0, so both start off on a fresh install.
-        bgmOn = PlayerPrefs.GetInt("BGM") > 0 ? true : false;
-        seOn = PlayerPrefs.GetInt("SE") > 0 ? true : false;
+        bgmOn = PlayerPrefs.GetInt("BGM") > 0;
+        seOn = PlayerPrefs.GetInt("SE") > 0;
         se.isOn = seOn;
 
         foreach (GameObject obj in soundInGameObjects)
@@ -49,7 +49,7 @@ public class SoundController : MonoBehaviour
             this.bgmAudio.Stop();
         }
         ButtonSoundPlay();
-        PlayerPrefs.SetInt("BGM", this.bgmOn == true ? 1 : 0);
+        PlayerPrefs.SetInt("BGM", this.bgmOn ? 1 : 0);
     }
 
     private void IsBGM(bool init)
@@ -72,7 +72,7 @@ public class SoundController : MonoBehaviour
         {
             source.mute = !this.seOn;
         }
-        PlayerPrefs.SetInt("SE", this.seOn == true ? 1 : 0);
+        PlayerPrefs.SetInt("SE", this.seOn ? 1 : 0);
         ButtonSoundPlay();
     }
 

@@ -152,8 +152,8 @@ public class TitleUIController : MonoBehaviour
         // fails.
         SelectMap();
 
-        bgmToggle.isOn = PlayerPrefs.GetInt("BGM") > 0 ? true : false;
-        seToggle.isOn = PlayerPrefs.GetInt("SE") > 0 ? true : false;
+        bgmToggle.isOn = PlayerPrefs.GetInt("BGM") > 0;
+        seToggle.isOn = PlayerPrefs.GetInt("SE") > 0;
 
         // Registered before the two setters below, but those take bools and do not touch the
         // toggle, so no click sound fires during startup.
@@ -286,7 +286,7 @@ public class TitleUIController : MonoBehaviour
             Toggle[] childToggles = target.GetComponentsInChildren<Toggle>();
             string toggleTargetName;
 
-            if (type == false)
+            if (!type)
             {
                 toggleTargetName = PlayerPrefs.GetString("selectedMap");
             }
@@ -456,7 +456,7 @@ public class TitleUIController : MonoBehaviour
     {
         // The toggle overloads also play the effect sound as click feedback; the bool overloads
         // are silent for startup.
-        seSet = active.isOn ? true : false;
+        seSet = active.isOn;
 
         PlayerPrefs.SetInt("SE", active.isOn ? 1 : 0);
 
@@ -482,7 +482,7 @@ public class TitleUIController : MonoBehaviour
 
     private void SESet(bool active)
     {
-        seSet = active ? true : false;
+        seSet = active;
 
         PlayerPrefs.SetInt("SE", active ? 1 : 0);
     }
