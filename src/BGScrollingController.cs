@@ -61,24 +61,24 @@ public class BGScrollingController : MonoBehaviour
 
     private void SetObjectControl(GameObject target, bool canEanbled, int count)
     {
-        GameObject[] object_ = target.GetComponent<ObjectBox>().objects;
+        GameObject[] objects = target.GetComponent<ObjectBox>().objects;
 
-        foreach (GameObject backGround in object_)
+        foreach (GameObject obj in objects)
         {
-            backGround.SetActive(canEanbled);
+            obj.SetActive(canEanbled);
         }
         if (count == 1)
         {
-            object_[Random.Range(0, object_.Length)].SetActive(true);
+            objects[Random.Range(0, objects.Length)].SetActive(true);
         }
     }
 
     //다시 리셋
-    public Vector2 ResetPosition(Transform position)
+    public Vector2 ResetPosition(Transform target)
     {
         // Each call advances one shared slot, so pieces recycled in any order line up one spacing
         // apart. Only y is kept from the piece.
         finalDistance += resetValue;
-        return new Vector2( finalDistance, position.position.y);
+        return new Vector2( finalDistance, target.position.y);
     }
 }

@@ -245,11 +245,11 @@ public class GameController : MonoBehaviour
     }
 
 
-    public void MoveScene(bool sceneNumber)
+    public void MoveScene(bool retry)
     {
         // false loads build index 0 and leaves the banner as it is. true hides the banner first
         // and loads index 1.
-        if (!sceneNumber)
+        if (!retry)
         {
             SceneManager.LoadScene(0);
             return;

@@ -22,8 +22,8 @@ public class PlayerController : MonoBehaviour
     public Vector2 ray1Offset = new Vector2(-0.05f, 0f);                                // 레이 1 오프셋
 
     /// <summary>
-    /// Charge stops adding once temp passes this cap, so temp peaks at 200 + 26*8 = 408, one step
-    /// over 400.
+    /// Charge stops adding once thrust passes this cap, so thrust peaks at 200 + 26*8 = 408, one
+    /// step over 400.
     /// </summary>
     private const ushort power = 400;                                                   // 최대 증가량
     private const byte  increase = 8;                                                   // 증가량
@@ -31,7 +31,7 @@ public class PlayerController : MonoBehaviour
     /// Jump force base; 200 is the uncharged value that ResetValue restores, so a tap still gives a
     /// jump of (-200, 200).
     /// </summary>
-    private ushort temp = 200;                                                          // 추진값
+    private ushort thrust = 200;                                                        // 추진값
     /// <summary>
     /// Only grows while charging the second jump, at 16 per step, adding extra upward force to that
     /// jump alone.
@@ -277,10 +277,10 @@ public class PlayerController : MonoBehaviour
 
                 }
                 // Charge grows by a fixed step per frame, so charge speed depends on frame rate.
-                if (temp <= power)
+                if (thrust <= power)
                 {
                     slider.value += increase;
-                    temp += increase;
+                    thrust += increase;
 
                     if (numberOfJumps == 1)
                     {
@@ -291,11 +291,11 @@ public class PlayerController : MonoBehaviour
 
             if(Input.GetMouseButtonUp(0))
             {
-                // Force goes left and up equally, plus the second-jump bonus upward; with temp 408
+                // Force goes left and up equally, plus the second-jump bonus upward; with thrust 408
                 // and no bonus that is (-408, 408).
-                GetComponent<Rigidbody2D>().AddForce(new Vector2(-temp, temp + bonus));
+                GetComponent<Rigidbody2D>().AddForce(new Vector2(-thrust, thrust + bonus));
 
-                if (temp > 300)
+                if (thrust > 300)
                 {
                     GetComponent<Spine.Unity.SkeletonAnimation>().AnimationState.SetAnimation(0, "jump2", false);
                 }
@@ -322,10 +322,10 @@ public class PlayerController : MonoBehaviour
     /// </summary>
     public void ResetValue()
     {
-        temp = 200;
+        thrust = 200;
         bonus = 0;
         slider.gameObject.SetActive(false);
-        // Slider value and temp start from the same 200 and step together.
+        // Slider value and thrust start from the same 200 and step together.
         slider.value = 200;
         ready = true;
     }

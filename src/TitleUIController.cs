@@ -249,7 +249,7 @@ public class TitleUIController : MonoBehaviour
     }
 
     // target의 자식 중 Toogle컴포넌트가 붙어있고 원래 이름과 현재 선택한 배경 이름이 같다면 isOn이 되도록 함
-    private void Initialize(ToggleGroup target, bool type)
+    private void Initialize(ToggleGroup target, bool isChara)
     {
         // These keys default to 0 when never set, which marks the character as locked.
         openCharacter[0] = PlayerPrefs.GetInt("c_Rabbit");
@@ -286,7 +286,7 @@ public class TitleUIController : MonoBehaviour
             Toggle[] childToggles = target.GetComponentsInChildren<Toggle>();
             string toggleTargetName;
 
-            if (!type)
+            if (!isChara)
             {
                 toggleTargetName = PlayerPrefs.GetString("selectedMap");
             }
